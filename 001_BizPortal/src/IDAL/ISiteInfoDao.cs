@@ -1,0 +1,12 @@
+using BizPortal.Entity;
+
+namespace BizPortal.IDAL
+{
+    /// <summary>
+    /// Site statistics data access
+    /// </summary>
+    public interface ISiteInfoDao
+    {
+        SiteInfo GetSiteInfo();
+    }
+}
