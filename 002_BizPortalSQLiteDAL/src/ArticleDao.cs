@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using LanraBex.Model;
-using LanraBex.Common;
-using LanraBex.DataAccess;
-using LanraBex.DataAccess.SQLite;
+using SleepingTiger.Model;
+using SleepingTiger.Common;
+using SleepingTiger.DataAccess;
+using SleepingTiger.DataAccess.SQLite;
+using BizPortal.Common;
 using BizPortal.Entity;
 using BizPortal.Filter;
 
@@ -429,7 +430,7 @@ namespace BizPortal.SQLiteDAL
             {
                 query.QueryPager.TableName = "[Article]";
                 query.QueryPager.PrimaryKey = "[ArticleId]";
-                query.QueryPager.PKOrderType = DataOrderType.DESC;
+                query.QueryPager.PKOrderType = DataOrderType.Descending;
                 query.QueryPager.ResultFields = SampleFields;
                 query.QueryPager.PagerInfo = pagerInfo;
                 // IsQueryCount asks the pager to also count the matching rows for pagerInfo.
@@ -458,7 +459,7 @@ namespace BizPortal.SQLiteDAL
 
                 query.QueryPager.TableName = "[Article]";
                 query.QueryPager.PrimaryKey = "[ArticleId]";
-                query.QueryPager.PKOrderType = DataOrderType.DESC;
+                query.QueryPager.PKOrderType = DataOrderType.Descending;
                 query.QueryPager.ResultFields = SampleFields;
                 query.QueryPager.PagerInfo = pagerInfo;
                 query.QueryPager.WhereString = whereString;
@@ -487,7 +488,7 @@ namespace BizPortal.SQLiteDAL
             {
                 query.QueryPager.TableName = "[Article]";
                 query.QueryPager.PrimaryKey = "[ArticleId]";
-                query.QueryPager.PKOrderType = DataOrderType.DESC;
+                query.QueryPager.PKOrderType = DataOrderType.Descending;
                 query.QueryPager.ResultFields = SampleFields;
                 query.QueryPager.PagerInfo = pagerInfo;
                 // buildWhereString binds its parameters on this same query object. It must
@@ -573,8 +574,8 @@ namespace BizPortal.SQLiteDAL
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
-                // The type is stored as a byte value of TextIndexLogType.
-                query.CreateParameter<Byte>("@Type", (byte)TextIndexLogType.Article, DbType.Byte);
+                // The type is stored as a byte value of TextIndexType.
+                query.CreateParameter<Byte>("@Type", (byte)TextIndexType.Article, DbType.Byte);
 
                 articleList = query.QueryForEntityList<Article>(sqlString);
             }
@@ -598,7 +599,7 @@ namespace BizPortal.SQLiteDAL
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
-                query.CreateParameter<Byte>("@Type", (byte)TextIndexLogType.Article, DbType.Int32);
+                query.CreateParameter<Byte>("@Type", (byte)TextIndexType.Article, DbType.Int32);
 
                 using (var reader = query.ExecuteReader(sqlString))
                 {

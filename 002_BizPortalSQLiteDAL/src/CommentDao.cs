@@ -232,7 +232,7 @@ namespace BizPortal.SQLiteDAL {
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING)) {
                 query.QueryPager.TableName = "[Comment]";
                 query.QueryPager.PrimaryKey = "[CommentId]";
-                query.QueryPager.PKOrderType = DataOrderType.Desc;
+                query.QueryPager.PKOrderType = DataOrderType.Descending;
                 query.QueryPager.ResultFields = "*";
                 query.QueryPager.PagerInfo = pagerInfo;
                 query.QueryPager.IsQueryCount = true;
@@ -262,7 +262,7 @@ namespace BizPortal.SQLiteDAL {
 
                 query.QueryPager.TableName = "[Comment]";
                 query.QueryPager.PrimaryKey = "[CommentId]";
-                query.QueryPager.PKOrderType = DataOrderType.Desc;
+                query.QueryPager.PKOrderType = DataOrderType.Descending;
                 query.QueryPager.ResultFields = "*";
                 query.QueryPager.PagerInfo = pagerInfo;
                 query.QueryPager.WhereString = whereSql;
@@ -290,7 +290,7 @@ namespace BizPortal.SQLiteDAL {
 
                 query.QueryPager.TableName = "[Comment]";
                 query.QueryPager.PrimaryKey = "[CommentId]";
-                query.QueryPager.PKOrderType = DataOrderType.Desc;
+                query.QueryPager.PKOrderType = DataOrderType.Descending;
                 query.QueryPager.ResultFields = "*";
                 query.QueryPager.PagerInfo = pagerInfo;
                 // Must be built on this query, because buildWhereString also binds the filter's

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using LanraBex.Common;
-using LanraBex.Model;
-using LanraBex.DataAccess;
-using LanraBex.DataAccess.SQLite;
+using SleepingTiger.Common;
+using SleepingTiger.Model;
+using SleepingTiger.DataAccess;
+using SleepingTiger.DataAccess.SQLite;
+using BizPortal.Common;
 using BizPortal.IDAL;
 using BizPortal.SQLiteDAL;
 using BizPortal.Entity;
@@ -309,7 +310,7 @@ namespace BizPortal.SQLiteDAL
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
-                result = query.QueryForEntityList<Product>(selectSql, DataReaderFields.Sample);
+                result = query.QueryForEntityList<Product>(selectSql, DataReaderFields.SampleFields);
             }
 
             return result;
@@ -324,13 +325,13 @@ namespace BizPortal.SQLiteDAL
         {
             List<Product> result = null;
 
-            string strProductIds = LanraBex.Common.StringHelper.Join<int>(productIds);
+            string strProductIds = SleepingTiger.Common.StringHelper.Join<int>(productIds);
 
             string selectSql = string.Format("SELECT {0} FROM [Product] WHERE [ProductId] IN ({1})", SampleFields, strProductIds);
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
-                result = query.QueryForEntityList<Product>(selectSql, DataReaderFields.Sample);
+                result = query.QueryForEntityList<Product>(selectSql, DataReaderFields.SampleFields);
             }
 
             return result;
@@ -355,7 +356,7 @@ namespace BizPortal.SQLiteDAL
                 query.QueryPager.PagerInfo = pagerInfo;
                 query.QueryPager.IsQueryCount = true;
 
-                result = query.QueryPager.QueryForPageEntityList<Product>(DataReaderFields.Sample);
+                result = query.QueryPager.QueryForPageEntityList<Product>(DataReaderFields.SampleFields);
             }
 
             return result;
@@ -387,7 +388,7 @@ namespace BizPortal.SQLiteDAL
 
                 query.CreateParameter<int>("@CategoryId", categoryId, DbType.Int32);
                 
-                result = query.QueryPager.QueryForPageEntityList<Product>(DataReaderFields.Sample);
+                result = query.QueryPager.QueryForPageEntityList<Product>(DataReaderFields.SampleFields);
             }
 
             return result;
@@ -415,7 +416,7 @@ namespace BizPortal.SQLiteDAL
                 query.QueryPager.WhereString = buildWhereString(query, productFilter);
                 query.QueryPager.IsQueryCount = true;
 
-                result = query.QueryPager.QueryForPageEntityList<Product>(DataReaderFields.Sample);
+                result = query.QueryPager.QueryForPageEntityList<Product>(DataReaderFields.SampleFields);
             }
 
             return result;
@@ -439,7 +440,7 @@ namespace BizPortal.SQLiteDAL
             {
                 query.CreateParameter<bool>("@Recommend", true, DbType.Boolean);
 
-                result = query.QueryForEntityList<Product>(selectSql, DataReaderFields.Sample);
+                result = query.QueryForEntityList<Product>(selectSql, DataReaderFields.SampleFields);
             }
 
             return result;
@@ -476,7 +477,7 @@ namespace BizPortal.SQLiteDAL
                         result.Add(categoryId, new List<Product>());
                         while (reader.Next)
                         {
-                            Product product = new Product(reader, DataReaderFields.Sample);
+                            Product product = new Product(reader, DataReaderFields.SampleFields);
                             result[categoryId].Add(product);
                         }
                     }
@@ -504,7 +505,7 @@ namespace BizPortal.SQLiteDAL
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
-                query.CreateParameter<byte>("@Type", (byte)EnumTextIndexLogType.Product, DbType.Byte);
+                query.CreateParameter<byte>("@Type", (byte)TextIndexType.Product, DbType.Byte);
                 
                 using (XSQLiteDbReader reader = query.ExecuteReader(selectSql))
                 {
@@ -539,7 +540,7 @@ namespace BizPortal.SQLiteDAL
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
-                query.CreateParameter<byte>("@Type", (byte)EnumTextIndexLogType.Product, DbType.Byte);
+                query.CreateParameter<byte>("@Type", (byte)TextIndexType.Product, DbType.Byte);
                 using (XSQLiteDbReader reader = query.ExecuteReader(selectSql))
                 {
                     while (reader.Next)

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using LanraBex.Common;
-using LanraBex.DataAccess;
-using LanraBex.DataAccess.SQLite;
+using SleepingTiger.Common;
+using SleepingTiger.DataAccess;
+using SleepingTiger.DataAccess.SQLite;
 
 using BizPortal.Entity;
 using BizPortal.IDAL;

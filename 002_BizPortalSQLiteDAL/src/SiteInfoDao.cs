@@ -73,9 +73,9 @@ namespace BizPortal.SQLiteDAL {
             // The subqueries use named parameters, so all of them must be bound on this single
             // query before it runs.
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING)) {
-                query.CreateParameter<byte>("@ProductAttachType", (byte)AttachFileBelongTypes.Product, DbType.Byte);
-                query.CreateParameter<byte>("@ArticleAttachType", (byte)AttachFileBelongTypes.Article, DbType.Byte);
-                query.CreateParameter<byte>("@TopicAttachType", (byte)AttachFileBelongTypes.Topic, DbType.Byte);
+                query.CreateParameter<byte>("@ProductAttachType", (byte)AttachBelongTypes.Product, DbType.Byte);
+                query.CreateParameter<byte>("@ArticleAttachType", (byte)AttachBelongTypes.Article, DbType.Byte);
+                query.CreateParameter<byte>("@TopicAttachType", (byte)AttachBelongTypes.Topic, DbType.Byte);
 
                 // Comment types and attachment types are separate enums, so the same-named types
                 // are bound through different parameters.

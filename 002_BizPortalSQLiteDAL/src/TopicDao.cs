@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using LanraBex.Common;
-using LanraBex.DataAccess;
-using LanraBex.DataAccess.SQLite;
-using LanraBex.Model;
+using SleepingTiger.Common;
+using SleepingTiger.DataAccess;
+using SleepingTiger.DataAccess.SQLite;
+using SleepingTiger.Model;
 
 using BizPortal.Entity;
 using BizPortal.Filter;
@@ -20,7 +20,7 @@ namespace BizPortal.SQLiteDAL
     public class TopicDao : ITopicDao
     {
         /// <summary>
-        /// Column list for list views; rows read with DataReaderFields.Simple rely on these columns
+        /// Column list for list views; rows read with DataReaderFields.SampleFields rely on these columns
         /// being present.
         /// </summary>
         public readonly string SampleFields = "[TopicId], [Title], [UrlName], [SortOrder], [ChannelId], [CreateTime], [UpdateTime], [EnableComment], [TotalComment]";
@@ -225,7 +225,7 @@ WHERE [TopicId] = @TopicId";
                 {
                     while (reader.Next)
                     {
-                        Topic topic = new Topic(reader, DataReaderFields.Simple);
+                        Topic topic = new Topic(reader, DataReaderFields.SampleFields);
                         topicList.Add(topic);
                     }
                 }
@@ -252,7 +252,7 @@ WHERE [TopicId] = @TopicId";
                 {
                     while (reader.Next)
                     {
-                        Topic topic = new Topic(reader, DataReaderFields.Simple);
+                        Topic topic = new Topic(reader, DataReaderFields.SampleFields);
                         topicList.Add(topic);
                     }
                 }
@@ -285,7 +285,7 @@ WHERE [TopicId] = @TopicId";
                 {
                     while (reader.Next)
                     {
-                        Topic topic = new Topic(reader, DataReaderFields.Simple);
+                        Topic topic = new Topic(reader, DataReaderFields.SampleFields);
                         TopicList.Add(topic);
                     }
                 }
@@ -314,7 +314,7 @@ WHERE [TopicId] = @TopicId";
                 {
                     while (reader.Next)
                     {
-                        Topic topic = new Topic(reader, DataReaderFields.Simple);
+                        Topic topic = new Topic(reader, DataReaderFields.SampleFields);
                         TopicList.Add(topic);
                     }
                 }
