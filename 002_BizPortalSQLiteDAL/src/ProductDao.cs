@@ -531,11 +531,12 @@ namespace BizPortal.SQLiteDAL
         {
             List<int> result = new List<int>();
 
-            // This returns log TargetIds that have no matching product, meaning products already
-            // deleted whose index entries should go. Results are in ascending TargetId order, at
+            // This returns product-type log TargetIds that have no matching product, meaning
+            // products already deleted whose index entries should go. The type test is in WHERE
+            // because the log is the left table here. Results are in ascending TargetId order, at
             // most number rows.
-            string selectSql = string.Format("SELECT L.[TargetId] FROM [TextIndexLog] AS L LEFT JOIN [Product] AS P ON L.[Type] = @Type "
-                                              + "AND L.[TargetId] = P.[ProductId] WHERE P.[ProductId] IS NULL ORDER BY L.[TargetId] "
+            string selectSql = string.Format("SELECT L.[TargetId] FROM [TextIndexLog] AS L LEFT JOIN [Product] AS P ON "
+                                              + "L.[TargetId] = P.[ProductId] WHERE L.[Type] = @Type AND P.[ProductId] IS NULL ORDER BY L.[TargetId] "
                                               + "ASC LIMIT {0}", number);
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
