@@ -35,6 +35,17 @@ namespace BizPortal.Tests
             }
         }
 
+        /// <summary>
+        /// Reads a value that no DAO returns, such as a text index log time.
+        /// </summary>
+        protected static T Scalar<T>(string sql)
+        {
+            using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
+            {
+                return query.ExecuteScalar<T>(sql);
+            }
+        }
+
         public void Dispose()
         {
             File.Delete(dbFilePath);
