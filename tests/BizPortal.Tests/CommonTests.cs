@@ -91,6 +91,15 @@ namespace BizPortal.Tests
         }
 
         [Fact]
+        public void UploadThatArrivesInPiecesIsSavedWhole()
+        {
+            string virtualPath = LogicHelper.SaveFile(new TrickleStream(new byte[] { 1, 2, 3 }), "photo.png", Vars.PRODUCT_THUMB_IMAGE_DIRECTORY_NAME);
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(appFolder, virtualPath)));
+            LogicHelper.DeleteFile(virtualPath);
+        }
+
+        [Fact]
         public void DeleteFileLeavesFilesOutsideTheApplicationFolderAlone()
         {
             string outside = Path.Combine(Path.GetTempPath(), "BizPortal-" + Guid.NewGuid().ToString("N") + ".txt");
@@ -106,6 +115,26 @@ namespace BizPortal.Tests
             finally
             {
                 File.Delete(outside);
+            }
+        }
+
+        /// <summary>
+        /// A stream that hands out one byte per read, as a network upload may.
+        /// </summary>
+        private class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] data) : base(data)
+            {
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                return base.Read(buffer, offset, Math.Min(count, 1));
+            }
+
+            public override int Read(Span<byte> buffer)
+            {
+                return base.Read(buffer.Slice(0, Math.Min(buffer.Length, 1)));
             }
         }
     }

@@ -50,7 +50,7 @@ namespace BizPortal.Common
                     Directory.CreateDirectory(path);
                 }
                 byte[] buffer = new byte[stream.Length];
-                stream.Read(buffer, 0, Convert.ToInt32(stream.Length));
+                stream.ReadExactly(buffer, 0, Convert.ToInt32(stream.Length));
                 using (FileStream fs = new FileStream(savePath, FileMode.Create))
                 {
                     fs.Write(buffer, 0, buffer.Length);
