@@ -168,6 +168,12 @@ namespace BizPortal.SQLiteDAL
 
             int result = 0;
 
+            // An id with no row has nothing to delete and no category to recount.
+            if (article == null)
+            {
+                return result;
+            }
+
             string sqlString = @"DELETE FROM [Article] WHERE [ArticleId] = @ArticleId";
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
@@ -221,7 +227,12 @@ namespace BizPortal.SQLiteDAL
 
             foreach (int articleId in articleIds)
             {
-                articles.Add(GetArticle(articleId));
+                // An id with no row is skipped: it has no categories to recount.
+                Article article = GetArticle(articleId);
+                if (article != null)
+                {
+                    articles.Add(article);
+                }
             }
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))

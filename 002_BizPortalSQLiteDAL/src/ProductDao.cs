@@ -176,6 +176,12 @@ namespace BizPortal.SQLiteDAL
 
             int result = 0;
 
+            // An id with no row has nothing to delete and no category to recount.
+            if (product == null)
+            {
+                return result;
+            }
+
             string deleteSql = "DELETE FROM [Product] WHERE [ProductId] = @ProductId";
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))

@@ -60,7 +60,8 @@ namespace BizPortal.Tests
 
             Assert.Equal(1, articleDao.DeleteArticle(third));
             Assert.Equal(0, articleCount(tips));
-            Assert.Equal(2, articleDao.DeleteArticles(new[] { first, second }));
+            Assert.Equal(0, articleDao.DeleteArticle(third));
+            Assert.Equal(2, articleDao.DeleteArticles(new[] { first, second, third }));
             Assert.Equal(new[] { 0, 0 }, new[] { articleCount(news), articleCount(press) });
             Assert.Null(articleDao.GetArticle(first));
         }

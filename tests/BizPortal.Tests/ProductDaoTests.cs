@@ -60,6 +60,7 @@ namespace BizPortal.Tests
 
             Assert.Equal(1, productDao.DeleteProduct(third));
             Assert.Equal(0, productCount(cups));
+            Assert.Equal(0, productDao.DeleteProduct(third));
             Assert.Equal(2, productDao.DeleteProducts(new[] { first, second }));
             Assert.Equal(new[] { 0, 0 }, new[] { productCount(tea), productCount(green) });
             Assert.Null(productDao.GetProduct(first));
