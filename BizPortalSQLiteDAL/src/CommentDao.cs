@@ -389,14 +389,14 @@ namespace BizPortal.SQLiteDAL {
                     }; break;
             }
             // Left null for Board, so the IsNullOrEmpty check below skips execution.
-            string totalComment = null;
+            string totalCommentSql = null;
             switch (belongType) {
                 case CommentBelongTypes.Board: {
 
                     };
                     break;
                 case CommentBelongTypes.Topic: {
-                        totalComment = "UPDATE [Topic] SET "
+                        totalCommentSql = "UPDATE [Topic] SET "
                             + "[TotalComment] = ("
                             + "SELECT COUNT(*) FROM [Comment] "
                             + "WHERE [BelongType] = @BelongType "
@@ -405,7 +405,7 @@ namespace BizPortal.SQLiteDAL {
                             + "WHERE [TopicId] = @TargetId";
                     }; break;
                 case CommentBelongTypes.Article: {
-                        totalComment = "UPDATE [Article] SET "
+                        totalCommentSql = "UPDATE [Article] SET "
                             + "[TotalComment] = ("
                             + "SELECT COUNT(*) FROM [Comment] "
                             + "WHERE [BelongType] = @BelongType "
@@ -414,7 +414,7 @@ namespace BizPortal.SQLiteDAL {
                             + "WHERE [ArticleId] = @TargetId";
                     }; break;
                 case CommentBelongTypes.Product: {
-                        totalComment = "UPDATE [Product] SET "
+                        totalCommentSql = "UPDATE [Product] SET "
                             + "[TotalComment] = ("
                             + "SELECT COUNT(*) FROM [Comment] "
                             + "WHERE [BelongType] = @BelongType "
@@ -425,8 +425,8 @@ namespace BizPortal.SQLiteDAL {
             }
 
             // Board comments keep no total, so nothing runs for them.
-            if (!string.IsNullOrEmpty(totalComment)) {
-                retVal = query.ExecuteNonQuery(totalComment);
+            if (!string.IsNullOrEmpty(totalCommentSql)) {
+                retVal = query.ExecuteNonQuery(totalCommentSql);
             }
 
             return retVal;

@@ -65,11 +65,11 @@ namespace BizPortal.SQLiteDAL
                     if (product.CategoryId > 0)
                     {
                         //更新一级分类商品数量
-                        string updateLevel2CategoryProductCount = "UPDATE [Category] SET [ProductCount] = (SELECT COUNT(*) FROM [Product] WHERE [CategoryId] = @CategoryId) WHERE [CategoryId] = @CategoryId";
+                        string updateCategoryProductCount = "UPDATE [Category] SET [ProductCount] = (SELECT COUNT(*) FROM [Product] WHERE [CategoryId] = @CategoryId) WHERE [CategoryId] = @CategoryId";
                         // This reuses the @CategoryId parameter created for the insert on the same
                         // query object. It runs after the insert, so the new row is included in
                         // the COUNT.
-                        query.ExecuteNonQuery(updateLevel2CategoryProductCount);
+                        query.ExecuteNonQuery(updateCategoryProductCount);
                     }
                     if (product.Level2CategoryId > 0)
                     {

@@ -63,7 +63,7 @@ namespace BizPortal.SQLiteDAL
 
         public bool SaveSetting<T>(T setting) where T : Setting, new()
         {
-            bool updateSetting = false;
+            bool success = false;
 
             try
             {
@@ -77,20 +77,20 @@ namespace BizPortal.SQLiteDAL
                     setting.Type = typeof(T).FullName;
                     setting.Data = data;
 
-                    updateSetting = saveSetting(setting);
+                    success = saveSetting(setting);
                 }
                 else
                 {
-                    updateSetting = false;
+                    success = false;
                 }
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(ex);
-                updateSetting = false;
+                success = false;
             }
 
-            return updateSetting;
+            return success;
         }
 
         #endregion ISettingDao 成员
@@ -377,14 +377,14 @@ namespace BizPortal.SQLiteDAL
             bool success = false;
             string sql = "DELETE FROM [NavMenu] WHERE [MenuId] = @MenuId";
             // 同时将父菜单编号为此编号的菜单的编号设为0
-            string twoSql = "UPDATE [NavMenu] SET [ParentMenuId] = 0 WHERE [ParentMenuId] = @MenuId";
+            string resetChildMenusSql = "UPDATE [NavMenu] SET [ParentMenuId] = 0 WHERE [ParentMenuId] = @MenuId";
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
                 query.CreateParameter<int>("@MenuId", menuId, DbType.Int32);
                 // The result reflects only the delete; the child reset runs even when no menu was
                 // deleted and its count is ignored.
                 success = 0 < query.ExecuteNonQuery(sql);
-                query.ExecuteNonQuery(twoSql);
+                query.ExecuteNonQuery(resetChildMenusSql);
             }
 
             return success;
