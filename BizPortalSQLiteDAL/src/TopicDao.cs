@@ -268,7 +268,7 @@ WHERE [TopicId] = @TopicId";
         /// <returns>List of Topic</returns>
         public List<Topic> GetTopicPageList(PagerInfo pagerInfo)
         {
-            List<Topic> TopicList = new List<Topic>();
+            List<Topic> topicList = new List<Topic>();
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
@@ -286,17 +286,17 @@ WHERE [TopicId] = @TopicId";
                     while (reader.Next)
                     {
                         Topic topic = new Topic(reader, DataReaderFields.SampleFields);
-                        TopicList.Add(topic);
+                        topicList.Add(topic);
                     }
                 }
             }
 
-            return TopicList;
+            return topicList;
         }
 
         public List<Topic> SearchTopicPageList(TopicFilter topicFilter, PagerInfo pagerInfo)
         {
-            List<Topic> TopicList = new List<Topic>();
+            List<Topic> topicList = new List<Topic>();
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
@@ -315,12 +315,12 @@ WHERE [TopicId] = @TopicId";
                     while (reader.Next)
                     {
                         Topic topic = new Topic(reader, DataReaderFields.SampleFields);
-                        TopicList.Add(topic);
+                        topicList.Add(topic);
                     }
                 }
             }
 
-            return TopicList;
+            return topicList;
         }
 
         private string buildWhereString(SQLiteQuery query, TopicFilter topicFilter)

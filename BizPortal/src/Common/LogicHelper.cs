@@ -27,9 +27,9 @@ namespace BizPortal.Common
         {
             
             string fileName = Guid.NewGuid().ToString().Replace("-", string.Empty).ToLower();
-            string FileVirtualPath = "static/" + dir + "/" + fileName.Substring(0, 6) + "/" + Path.GetFileName(sourceFileName);
-            savePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileVirtualPath);
-            return FileVirtualPath;
+            string fileVirtualPath = "static/" + dir + "/" + fileName.Substring(0, 6) + "/" + Path.GetFileName(sourceFileName);
+            savePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileVirtualPath);
+            return fileVirtualPath;
         }
 
         #endregion
