@@ -56,9 +56,7 @@ namespace BizPortal.SQLiteDAL
 
             // Only the XML in Data is used; the row's Name column is read into the Setting but not
             // carried into the result beyond what the XML itself holds.
-            T ret = XMLHelper.DeSerializeClass<T>(setting.Data);
-
-            return ret;
+            return XMLHelper.DeSerializeClass<T>(setting.Data);
         }
 
         public bool SaveSetting<T>(T setting) where T : Setting, new()

@@ -21,27 +21,19 @@ namespace BizPortal.SQLiteDAL {
         /// Marks a product as needing a full-text index update; one log row per type and target.
         /// </summary>
         public int UpdateTextIndexLog(Product product) {
-            int retVal = updateTextIndexLog(TextIndexType.Product, product.ProductId);
-
-            return retVal;
+            return updateTextIndexLog(TextIndexType.Product, product.ProductId);
         }
 
         public int UpdateTextIndexLog(Article article) {
-            int retVal = updateTextIndexLog(TextIndexType.Article, article.ArticleId);
-
-            return retVal;
+            return updateTextIndexLog(TextIndexType.Article, article.ArticleId);
         }
 
         public int DeleteProductTextIndexLog(int productId) {
-            int retVal = deleteTextIndexLog(TextIndexType.Product, productId);
-
-            return retVal;
+            return deleteTextIndexLog(TextIndexType.Product, productId);
         }
 
         public int DeleteArticleTextIndexLog(int articleId) {
-            int retVal = deleteTextIndexLog(TextIndexType.Article, articleId);
-
-            return retVal;
+            return deleteTextIndexLog(TextIndexType.Article, articleId);
         }
         #endregion
 

@@ -76,8 +76,7 @@ namespace BizPortal.Common
             string savePath;
             string virtualPath = GetSaveVirtualPath(sourceFileName, dir, out savePath);
 
-            bool flag = SaveFile(stream, savePath);
-            if (flag)
+            if (SaveFile(stream, savePath))
                 return virtualPath;
             else
                 return null;

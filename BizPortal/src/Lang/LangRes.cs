@@ -46,23 +46,17 @@ namespace BizPortal.Lang
 
         static LangRes()
         {
-            LangManager langManager1 = new LangManager("FrontUI", new System.Globalization.CultureInfo("en"));
-            LangRes.FrontUI = langManager1.GetLangResourceFromCache();
+            LangRes.FrontUI = new LangManager("FrontUI", new System.Globalization.CultureInfo("en")).GetLangResourceFromCache();
 
-            LangManager langManager2 = new LangManager("ManagerUI", new System.Globalization.CultureInfo("en"));
-            LangRes.ManagerUI = langManager2.GetLangResourceFromCache();
+            LangRes.ManagerUI = new LangManager("ManagerUI", new System.Globalization.CultureInfo("en")).GetLangResourceFromCache();
 
-            LangManager langManager3 = new LangManager("FrontCode", new System.Globalization.CultureInfo("en"));
-            LangRes.FrontCode = langManager3.GetLangResourceFromCache();
+            LangRes.FrontCode = new LangManager("FrontCode", new System.Globalization.CultureInfo("en")).GetLangResourceFromCache();
 
-            LangManager langManager4 = new LangManager("ManagerCode", new System.Globalization.CultureInfo("en"));
-            LangRes.ManagerCode = langManager4.GetLangResourceFromCache();
+            LangRes.ManagerCode = new LangManager("ManagerCode", new System.Globalization.CultureInfo("en")).GetLangResourceFromCache();
 
-            LangManager langManager5 = new LangManager("FrontOperation", new System.Globalization.CultureInfo("en"));
-            LangRes.FrontOperation = langManager5.GetLangResourceFromCache();
+            LangRes.FrontOperation = new LangManager("FrontOperation", new System.Globalization.CultureInfo("en")).GetLangResourceFromCache();
 
-            LangManager langManager6 = new LangManager("ManagerOperation", new System.Globalization.CultureInfo("en"));
-            LangRes.ManagerOperation = langManager6.GetLangResourceFromCache();
+            LangRes.ManagerOperation = new LangManager("ManagerOperation", new System.Globalization.CultureInfo("en")).GetLangResourceFromCache();
         }
 
         public static string Get(string name)
