@@ -20,8 +20,8 @@ namespace BizPortal.SQLiteDAL
             // Return codes: -1 for a duplicate UrlName in ArticleCategory, 0 when the insert
             // fails, otherwise the new CategoryId.
             int ret = 0;
-            const string safeSql1 = "SELECT COUNT(*) FROM [ArticleCategory] WHERE [UrlName] = @CheckUrlName";
-            const string safeSql2 = "INSERT INTO [ArticleCategory]([Name], [UrlName], [ParentId], [SortOrder]) VALUES (@Name, @UrlName, @ParentId, @SortOrder)";
+            const string checkSql = "SELECT COUNT(*) FROM [ArticleCategory] WHERE [UrlName] = @CheckUrlName";
+            const string insertSql = "INSERT INTO [ArticleCategory]([Name], [UrlName], [ParentId], [SortOrder]) VALUES (@Name, @UrlName, @ParentId, @SortOrder)";
 
             using ( SQLiteQuery query = new SQLiteQuery( Config.SQLITE_CONNECTION_STRING ) )
             {
@@ -30,7 +30,7 @@ namespace BizPortal.SQLiteDAL
                 query.CreateParameter( "@CheckUrlName", category.UrlName, System.Data.DbType.String );
                 // The check and the insert are two statements with no transaction, so two inserts
                 // of the same UrlName at once can both pass.
-                bool isExists = query.ExecuteScalar<int>( safeSql1 ) > 0;
+                bool isExists = query.ExecuteScalar<int>( checkSql ) > 0;
 
                 if ( isExists )
                 {
@@ -43,7 +43,7 @@ namespace BizPortal.SQLiteDAL
                     query.CreateParameter( "@ParentId", category.ParentId, System.Data.DbType.Int32 );
                     query.CreateParameter( "@SortOrder", category.SortOrder, System.Data.DbType.Byte );
 
-                    ret = query.ExecuteNonQuery( safeSql2 );
+                    ret = query.ExecuteNonQuery( insertSql );
 
                     if ( ret > 0 )
                     {
@@ -68,14 +68,14 @@ namespace BizPortal.SQLiteDAL
             int ret = 0;
             // The row being updated is excluded so that keeping its own UrlName is not treated as
             // a duplicate.
-            const string safeSql1 = "SELECT COUNT(*) FROM [ArticleCategory] WHERE [UrlName] = @CheckUrlName AND [CategoryId] <> @CategoryId";
-            const string safeSql2 = "UPDATE [ArticleCategory] SET [Name] = @Name, [UrlName] = @UrlName, [ParentId] = @ParentId, [SortOrder] = @SortOrder WHERE [CategoryId] = @CategoryId";
+            const string checkSql = "SELECT COUNT(*) FROM [ArticleCategory] WHERE [UrlName] = @CheckUrlName AND [CategoryId] <> @CategoryId";
+            const string updateSql = "UPDATE [ArticleCategory] SET [Name] = @Name, [UrlName] = @UrlName, [ParentId] = @ParentId, [SortOrder] = @SortOrder WHERE [CategoryId] = @CategoryId";
 
             using ( SQLiteQuery query = new SQLiteQuery( Config.SQLITE_CONNECTION_STRING ) )
             {
                 query.CreateParameter( "@CheckUrlName", category.UrlName, System.Data.DbType.String );
                 query.CreateParameter( "@CategoryId", category.CategoryId, System.Data.DbType.Int64 );
-                bool isExists = query.ExecuteScalar<int>( safeSql1 ) > 0;
+                bool isExists = query.ExecuteScalar<int>( checkSql ) > 0;
 
                 if ( isExists )
                 {
@@ -91,7 +91,7 @@ namespace BizPortal.SQLiteDAL
                     query.CreateParameter( "@ParentId", category.ParentId, System.Data.DbType.Int32 );
                     query.CreateParameter( "@SortOrder", category.SortOrder, System.Data.DbType.Byte );
 
-                    int rowCount = query.ExecuteNonQuery( safeSql2 );
+                    int rowCount = query.ExecuteNonQuery( updateSql );
 
                     // A missing id gives rowCount 0, so the method returns 0, the same as a failed
                     // save.
@@ -115,8 +115,8 @@ namespace BizPortal.SQLiteDAL
         public int DeleteArticleCategory( int categoryId )
         {
             int rowCount = 0;
-            const string safeSql1 = "DELETE FROM [ArticleCategory] WHERE [CategoryId] = @CategoryId";
-            const string safeSql2 = "UPDATE [ArticleCategory] SET [ParentId] = 0 WHERE [ParentId] = @CategoryId";
+            const string deleteSql = "DELETE FROM [ArticleCategory] WHERE [CategoryId] = @CategoryId";
+            const string resetChildrenSql = "UPDATE [ArticleCategory] SET [ParentId] = 0 WHERE [ParentId] = @CategoryId";
 
             // 只删分类 不删除此分类的文章，让管理员自行选择是否转移或删除旗下文章
             using ( SQLiteQuery query = new SQLiteQuery( Config.SQLITE_CONNECTION_STRING ) )
@@ -125,10 +125,10 @@ namespace BizPortal.SQLiteDAL
 
                 // Only the deleted category is counted; child rows moved by the next statement are
                 // not.
-                rowCount = query.ExecuteNonQuery( safeSql1 );
+                rowCount = query.ExecuteNonQuery( deleteSql );
                 // Child article categories are moved up to the top level (ParentId 0) so none
                 // point at a deleted parent; this runs even if no row was deleted.
-                query.ExecuteNonQuery( safeSql2 );
+                query.ExecuteNonQuery( resetChildrenSql );
             }
 
             return rowCount;

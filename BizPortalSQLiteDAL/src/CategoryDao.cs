@@ -23,8 +23,8 @@ namespace BizPortal.SQLiteDAL
             // Return codes: -1 for a duplicate UrlName, 0 when the insert fails, otherwise the new
             // CategoryId.
             int ret = 0;
-            const string safeSql1 = "SELECT COUNT(*) FROM [Category] WHERE [UrlName] = @CheckUrlName";
-            const string safeSql2 = "INSERT INTO [Category]([Name], [UrlName], [ParentId], [SortOrder]) VALUES (@Name, @UrlName, @ParentId, @SortOrder)";
+            const string checkSql = "SELECT COUNT(*) FROM [Category] WHERE [UrlName] = @CheckUrlName";
+            const string insertSql = "INSERT INTO [Category]([Name], [UrlName], [ParentId], [SortOrder]) VALUES (@Name, @UrlName, @ParentId, @SortOrder)";
 
             using ( SQLiteQuery query = new SQLiteQuery( Config.SQLITE_CONNECTION_STRING ) )
             {
@@ -33,7 +33,7 @@ namespace BizPortal.SQLiteDAL
                 query.CreateParameter( "@CheckUrlName", category.UrlName, System.Data.DbType.String );
                 // The check and the insert run as two statements with no transaction, so two
                 // inserts of the same UrlName at once can both pass this check.
-                bool isExists = query.ExecuteScalar<int>( safeSql1 ) > 0;
+                bool isExists = query.ExecuteScalar<int>( checkSql ) > 0;
 
                 if ( isExists )
                 {
@@ -47,7 +47,7 @@ namespace BizPortal.SQLiteDAL
                     // SortOrder is sent as a byte, so values must lie between 0 and 255.
                     query.CreateParameter( "@SortOrder", category.SortOrder, System.Data.DbType.Byte );
 
-                    ret = query.ExecuteNonQuery( safeSql2 );
+                    ret = query.ExecuteNonQuery( insertSql );
 
                     if ( ret > 0 )
                     {
@@ -70,14 +70,14 @@ namespace BizPortal.SQLiteDAL
             int ret = 0;
             // Excluding this category's own id lets an update keep its current UrlName without
             // being counted as a duplicate.
-            const string safeSql1 = "SELECT COUNT(*) FROM [Category] WHERE [UrlName] = @CheckUrlName AND [CategoryId] <> @CategoryId";
-            const string safeSql2 = "UPDATE [Category] SET [Name] = @Name, [UrlName] = @UrlName, [ParentId] = @ParentId, [SortOrder] = @SortOrder WHERE [CategoryId] = @CategoryId";
+            const string checkSql = "SELECT COUNT(*) FROM [Category] WHERE [UrlName] = @CheckUrlName AND [CategoryId] <> @CategoryId";
+            const string updateSql = "UPDATE [Category] SET [Name] = @Name, [UrlName] = @UrlName, [ParentId] = @ParentId, [SortOrder] = @SortOrder WHERE [CategoryId] = @CategoryId";
 
             using ( SQLiteQuery query = new SQLiteQuery( Config.SQLITE_CONNECTION_STRING ) )
             {
                 query.CreateParameter( "@CheckUrlName", category.UrlName, System.Data.DbType.String );
                 query.CreateParameter( "@CategoryId", category.CategoryId, System.Data.DbType.Int64 );
-                bool isExists = query.ExecuteScalar<int>( safeSql1 ) > 0;
+                bool isExists = query.ExecuteScalar<int>( checkSql ) > 0;
 
                 if ( isExists )
                 {
@@ -93,7 +93,7 @@ namespace BizPortal.SQLiteDAL
                     query.CreateParameter( "@ParentId", category.ParentId, System.Data.DbType.Int32 );
                     query.CreateParameter( "@SortOrder", category.SortOrder, System.Data.DbType.Byte );
 
-                    int rowCount = query.ExecuteNonQuery( safeSql2 );
+                    int rowCount = query.ExecuteNonQuery( updateSql );
 
                     // If the id does not exist the update touches no row and the method returns 0,
                     // the same as a failed save.
@@ -118,8 +118,8 @@ namespace BizPortal.SQLiteDAL
         public int DeleteCategory( int categoryId )
         {
             int rowCount = 0;
-            const string safeSql1 = "DELETE FROM [Category] WHERE [CategoryId] = @CategoryId";
-            const string safeSql2 = "UPDATE [Category] SET [ParentId] = 0 WHERE [ParentId] = @CategoryId";
+            const string deleteSql = "DELETE FROM [Category] WHERE [CategoryId] = @CategoryId";
+            const string resetChildrenSql = "UPDATE [Category] SET [ParentId] = 0 WHERE [ParentId] = @CategoryId";
 
             // 只删分类 不删除此分类的产品，让管理员自行选择是否转移或删除旗下产品
             using ( SQLiteQuery query = new SQLiteQuery( Config.SQLITE_CONNECTION_STRING ) )
@@ -128,11 +128,11 @@ namespace BizPortal.SQLiteDAL
 
                 // The returned count covers only the deleted category, not the child rows moved
                 // afterwards.
-                rowCount = query.ExecuteNonQuery( safeSql1 );
+                rowCount = query.ExecuteNonQuery( deleteSql );
                 // Children of the deleted category are moved to the top level (ParentId 0), so
                 // none are left pointing at a missing parent; this runs even when nothing was
                 // deleted.
-                query.ExecuteNonQuery( safeSql2 );
+                query.ExecuteNonQuery( resetChildrenSql );
             }
 
             return rowCount;

@@ -28,7 +28,7 @@ namespace BizPortal.SQLiteDAL
         public int InsertChannel(Channel channel)
         {
             int channelId = 0;
-            string sqlCommand1 = "INSERT INTO [Channel]([Name], [Keywords], [Description], [SortOrder]) VALUES (@Name, @Keywords, @Description, @SortOrder)";
+            string sqlCommand = "INSERT INTO [Channel]([Name], [Keywords], [Description], [SortOrder]) VALUES (@Name, @Keywords, @Description, @SortOrder)";
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING))
             {
@@ -39,18 +39,17 @@ namespace BizPortal.SQLiteDAL
 
                 // ExecuteNonQuery returns the affected row count here, not the new id; the
                 // variable is reused for the id only when a row was inserted.
-                channelId = query.ExecuteNonQuery(sqlCommand1);
+                channelId = query.ExecuteNonQuery(sqlCommand);
                 if (channelId > 0)
                 {
                     //SQLite的最大缺陷在解决自动取回主键的方法的变化（事实上，是有些规范更混乱了）
                     //以前可以执行 SELECT @@IDENTITY 来获取，现在不行了
                     //用 SELECT last_insert_rowid() 才行
 
-                    string sqlCommand2 = "SELECT last_insert_rowid()";
                     // last_insert_rowid() is per connection, so it must run on the same query
                     // object that did the insert. The rowid is read as int, so ids above
                     // Int32.MaxValue would not fit.
-                    channelId = query.ExecuteScalar<int>(sqlCommand2);
+                    channelId = query.ExecuteScalar<int>("SELECT last_insert_rowid()");
                 }
             }
             // Returns 0 when nothing was inserted, so callers can treat 0 as failure.
