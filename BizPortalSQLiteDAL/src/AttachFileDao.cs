@@ -208,10 +208,10 @@ UPDATE [AttachFile] SET [Name] = @Name WHERE [AttachId] = @AttachId";
             int rowCount = 0;
             // The ids are joined straight into the SQL text rather than passed as parameters, so
             // attachFileIds must hold only the int values it is typed as.
-            string aidWhere = StringHelper.Join( attachFileIds );
+            string attachFileIdsString = StringHelper.Join( attachFileIds );
             // An empty id list yields "IN ()"; whether SQLite accepts that decides if this throws
             // or affects 0 rows, so callers are best to skip the call when the list is empty.
-            string safeSql = string.Format( "UPDATE [AttachFile] SET [BelongType] = @BelongType, [TargetId] = @TargetId WHERE [AttachId] IN ({0})", aidWhere );
+            string safeSql = string.Format( "UPDATE [AttachFile] SET [BelongType] = @BelongType, [TargetId] = @TargetId WHERE [AttachId] IN ({0})", attachFileIdsString );
 
             using ( SQLiteQuery query = new SQLiteQuery( Config.SQLITE_CONNECTION_STRING ) )
             {

@@ -158,14 +158,14 @@ namespace BizPortal.SQLiteDAL {
         /// </summary>
         public int DeleteComments(IEnumerable<int> commentIds) {
             int retVal = 0;
-            string idList = StringHelper.Join(commentIds);
-            string sql = string.Format("DELETE FROM [Comment] WHERE [CommentId] IN ({0})", idList);
+            string commentIdsString = StringHelper.Join(commentIds);
+            string sql = string.Format("DELETE FROM [Comment] WHERE [CommentId] IN ({0})", commentIdsString);
 
             using (SQLiteQuery query = new SQLiteQuery(Config.SQLITE_CONNECTION_STRING)) {
                 // All rows are read before the delete for the same reason as in DeleteComment:
                 // their targets are needed for the recounts.
                 List<Comment> comments = new List<Comment>();
-                using (XSQLiteDbReader dbReader = query.ExecuteReader(string.Format("SELECT * FROM [Comment] WHERE [CommentId] IN ({0})", idList))) {
+                using (XSQLiteDbReader dbReader = query.ExecuteReader(string.Format("SELECT * FROM [Comment] WHERE [CommentId] IN ({0})", commentIdsString))) {
                     while (dbReader.Next) {
                         Comment comment = new Comment(dbReader);
                         comments.Add(comment);
